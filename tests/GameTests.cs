@@ -215,14 +215,13 @@ public class GameTests
     {
         GameObject prompt = player.Find("Interaction").gameObject;
         Animator door = Find<DoorInteraction>().GetComponentInChildren<Animator>();
-        GameScene.Interact.Press();
-        Host.Frame();
-        Assert.False(door.GetBool("Open"));
-
         MoveTo(-24f, 0f, 0f);
         Assert.True(prompt.activeSelf);
         MoveTo(0f, 0f, 0f);
         Assert.False(prompt.activeSelf);
+        GameScene.Interact.Press();
+        Host.Frame();
+        Assert.False(door.GetBool("Open"));
 
         MoveTo(-24f, 0f, 0f);
         GameScene.Interact.Press();
