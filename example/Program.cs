@@ -30,7 +30,6 @@ while ((line = Console.ReadLine()) != null)
     }
 
     Transform player = GameObject.FindGameObjectWithTag("Player").transform;
-    TMP_Dropdown[] dropdowns = Object.FindObjectsByType<TMP_Dropdown>();
     switch ((words[0], n.Length))
     {
         case ("move", 3):
@@ -56,6 +55,7 @@ while ((line = Console.ReadLine()) != null)
             Host.Run(n[0]);
             break;
         case ("dropdowns", 2):
+            TMP_Dropdown[] dropdowns = Object.FindObjectsByType<TMP_Dropdown>();
             dropdowns[0].value = (int)n[0];
             dropdowns[1].value = (int)n[1];
             break;
