@@ -16,6 +16,9 @@ public class DoorInteraction : MonoBehaviour
     private bool playerInside;
     private bool isOpen;
 
+    // Enabled doors that use an interact action; the shared action is disabled only with the last.
+    private static int enabledDoors;
+
     private void Start()
     {
         // Includes inactive children, so an animator on a disabled child is found too.
@@ -61,15 +64,15 @@ public class DoorInteraction : MonoBehaviour
     {
         if (interactAction != null)
         {
+            enabledDoors++;
             interactAction.action.Enable();
         }
     }
 
     private void OnDisable()
     {
-        // The action asset is shared, so disabling one door also disables interaction for every
-        // other door using it.
-        if (interactAction != null)
+        // The action asset is shared, so it stays enabled while any other door still uses it.
+        if (interactAction != null && --enabledDoors == 0)
         {
             interactAction.action.Disable();
         }

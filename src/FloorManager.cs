@@ -63,8 +63,9 @@ public class FloorManager : MonoBehaviour
         if (exitPoint == null)
         {
             Debug.LogError("FloorManager: PortalExitPoint не найден внутри " + floor.name);
-            // The index is not advanced on failure, so the next call tries the same floor again
-            // while the bad instance stays in the scene.
+            // The index is not advanced on failure, so the next call tries the same floor again;
+            // the bad instance is removed so no copy stays in the scene.
+            Destroy(floor);
             return null;
         }
 
