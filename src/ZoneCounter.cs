@@ -115,8 +115,6 @@ public class ZoneCounter : MonoBehaviour
         GameObject[] objects =
             FindObjectsByType<GameObject>();
 
-        int removed = 0;
-
         foreach (GameObject obj in objects)
         {
             if (obj == null)
@@ -135,8 +133,6 @@ public class ZoneCounter : MonoBehaviour
                 continue;
 
             Destroy(obj);
-
-            removed++;
         }
     }
 
